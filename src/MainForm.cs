@@ -335,7 +335,7 @@ namespace MelvoRix
         // Invoke. Invoke blocks the worker until the message box is closed.
         Invoke(new DelegateVoidParameter(MsgUpgradeOk));
       }
-      else if (e.TypeResult == TYPE_RESULT.SerialPortOpenError) {
+      else if (e.TypeResult == TYPE_RESULT.PortError) {
         Invoke(new DelegateVoidParameter(MsgUpgradePortError));
       }
       else if (e.TypeResult == TYPE_RESULT.TimeoutError) {
