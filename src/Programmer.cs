@@ -1245,7 +1245,7 @@ namespace MelvoRix
                 for (int i=0; i<PM_SIZE; i++)
                     if (!Memory[i].IsEmpty)
                         max_count++;
-                // Progress advances once per four rows sent, so the maximum is non-empty program
+                // Progress advances once per four program rows sent, so the maximum is non-empty program
                 // rows / 4. For example, 10 rows give a maximum of 2, and the final
                 // SetValue(max_count) fills the bar.
                 max_count /= 4;
@@ -1268,7 +1268,7 @@ namespace MelvoRix
                    if ((statoconn == StatoConnessione.Error)||(statoconn == StatoConnessione.Timeout))
                        throw new System.Exception("Errore nella programmazione dei dati");
 
-                   if (statoconn == StatoConnessione.StandBy)
+                   if (statoconn == StatoConnessione.StandBy && i < PM_SIZE)
 					{
 						 if (++count == 4)
 						 {
