@@ -81,11 +81,11 @@ namespace MelvoRix.Tests
             }
         }
 
-        /// <summary>MainForm as Program.Main creates it, shown, with the given port saved as ComPort.</summary>
-        public static MainForm Start(string savedPort = Board.Port)
+        /// <summary>MainForm as Program.Main creates it, shown, with the board's port saved as ComPort.</summary>
+        public static MainForm Start()
         {
             using (var key = Registry.CurrentUser.CreateSubKey(@"Software\Dalvidor\Upgrade"))
-                key.SetValue("ComPort", savedPort);
+                key.SetValue("ComPort", Board.Port);
             var form = new MainForm();
             form.Show();
             Application.DoEvents();
