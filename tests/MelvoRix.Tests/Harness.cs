@@ -118,10 +118,10 @@ namespace MelvoRix.Tests
             return seen;
         }
 
-        /// <summary>Chooses the port, clicks Aggiorna and waits for the upgrade thread to end.</summary>
-        public static List<string> Upgrade(MainForm form, string port = Board.Port)
+        /// <summary>Chooses the board's port, clicks Aggiorna and waits for the upgrade thread to end.</summary>
+        public static List<string> Upgrade(MainForm form)
         {
-            Get<ComboBox>(form, "ComboBoxPort").SelectedItem = port;
+            Get<ComboBox>(form, "ComboBoxPort").SelectedItem = Board.Port;
             return WithDialogs(() =>
             {
                 Get<Button>(form, "ButtonUpgrade").PerformClick();
