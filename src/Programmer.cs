@@ -297,11 +297,12 @@ namespace MelvoRix
 					return;
 				}
 
-				// EEProm
+				// EEProm: each word spans four m_Data bytes, meaning two address units, and only
+				// the first two are kept.
 				for (int i=0; i<m_RowSize; i++)
 				{
-					m_Buffer[i*2]	= m_Data[i*2];
-					m_Buffer[1+i*2] = m_Data[1+i*2];
+					m_Buffer[i*2]	= m_Data[i*4];
+					m_Buffer[1+i*2] = m_Data[1+i*4];
 				}
 			}
 			
@@ -1498,7 +1499,7 @@ namespace MelvoRix
 					MainForm.Invoke(spSetMaxValue, new object[] {n_rows});
 					MainForm.Invoke(spSetValue, new object[] {curr_rows});
 
-                    while( cont < tmp.GetUpperBound(0))
+                    while( cont < tmp.Length)
                     {
                         iStato = StatoConnessione.WaitRxData;
                         // Chunks are at most 128 bytes, and the last chunk takes whatever remains.

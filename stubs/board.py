@@ -116,8 +116,8 @@ class Board:
             elif c == WRITE_EE:
                 a = self.address()
                 data = self.read(32)
-                for k in range(32):
-                    self.held[('E', 2 * a + k)] = data[k]
+                for k in range(32):   # 16 words of two bytes, each word two address units
+                    self.held[('E', 2 * (a + 2 * (k // 2)) + k % 2)] = data[k]
                 self.log('WRITE_EE %06X, %d byte' % (a, len(data)))
                 self.send([ACK])
             elif c == WRITE_CM:

@@ -12,12 +12,18 @@ namespace MelvoRix.Tests
     {
         const string Success = "|Aggiornamento firmware eseguito con successo.";
 
-        [Fact]
-        public void AggiornaWritesProgramEepromConfigurationAndMessages()
+        [Theory]
+        [InlineData(0)]
+        [InlineData(126)]   // with its 3 length bytes: a 128-byte chunk and a last one of 1 byte
+        public void AggiornaWritesProgramEepromConfigurationAndMessages(int extraMessage)
         {
             using (var board = new Board())
             using (var form = Ui.Start())
             {
+                var programmer = Ui.Get<Programmer>(form, "programmer");
+                if (extraMessage > 0)
+                    programmer.BufferDisplay = programmer.BufferDisplay.Concat(new byte[] { 0, 3, 0, (byte)extraMessage, 0, 0 })
+                        .Concat(Enumerable.Range(1, extraMessage).Select(k => (byte)k)).ToArray();
                 var initial = board.Held();
                 var status = Ui.Get<ToolStripStatusLabel>(form, "StatusLabelDescrizione");
                 var texts = new List<string>();
@@ -32,12 +38,11 @@ namespace MelvoRix.Tests
                 Assert.Equal(at.OrderBy(i => i), at);
 
                 var held = board.Held();
-                var programmer = Ui.Get<Programmer>(form, "programmer");
                 foreach (var word in Ui.ParseHex(programmer.Buffer))
                 {
                     int h = word.Key;
                     string region = h >= 0x1F00000 ? "C" : h >= 0xFFE000 ? "E" : "P";
-                    if ((region == "P" && h % 4 == 3) || (region == "C" && h % 4 >= 2))
+                    if ((region == "P" && h % 4 == 3) || (region != "P" && h % 4 >= 2))
                         continue;
                     // Row 0's first two instructions stay the board's own.
                     Assert.Equal(region == "P" && h < 8 ? initial["P" + h] : word.Value, held[region + h]);
@@ -49,7 +54,7 @@ namespace MelvoRix.Tests
                 for (int i = 10; i < msg.Length - 1; i += msg[i + 3] + 6, count++)
                     for (int k = 0; k < msg[i + 3] + 3; k++)
                         Assert.Equal(msg[i + 3 + k], held["M" + (msg[i] + (msg[i + 1] << 8) + k)]);
-                Assert.Equal(2, count);
+                Assert.Equal(extraMessage > 0 ? 3 : 2, count);
                 Assert.Contains("L", File.ReadAllLines(board.DumpFile));
             }
         }
