@@ -833,6 +833,8 @@ namespace MelvoRix
                                             TipoTastiera++;
                                         else
                                             throw new System.Exception();
+                                        iStato = StatoConnessione.WaitRxData;
+                                        time.Change(60000, -1);
                                     }
                                 }
                                 else
@@ -844,7 +846,7 @@ namespace MelvoRix
                             }
                         }
 
-                    } while (TipoTastiera < 4);
+                    } while (TipoTastiera < 4 && iStato == StatoConnessione.WaitRxData);
                 }                   
 
                     Console.WriteLine("errore di timeout!");

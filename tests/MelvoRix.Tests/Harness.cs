@@ -125,7 +125,7 @@ namespace MelvoRix.Tests
             return WithDialogs(() =>
             {
                 Get<Button>(form, "ButtonUpgrade").PerformClick();
-                Pump(() => !Get<Thread>(form, "tr").IsAlive, 60);
+                Pump(() => !Get<Thread>(form, "tr").IsAlive, 90);
                 Application.DoEvents();
             });
         }

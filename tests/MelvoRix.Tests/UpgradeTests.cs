@@ -88,6 +88,7 @@ namespace MelvoRix.Tests
         [Theory]
         [InlineData(null, "ERRORE PORTA SERIALE")]
         [InlineData("--silent", "ERRORE DI TIMEOUT")]
+        [InlineData("--no-init", "ERRORE DI TIMEOUT")]   // after Init's 60 s
         [InlineData("--id 999", "ERRORE")]
         [InlineData("--bad-readback", "ERRORE")]
         public void ErrorsEndInTheirBoxAndResetTheControls(string boardOptions, string caption)
