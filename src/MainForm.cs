@@ -221,12 +221,12 @@ namespace MelvoRix
 
       // salvataggio ComPort default
       string appDir = @"Software\Dalvidor\Upgrade";
-      // The key opened here is never closed. If the key is missing, the port still changes but is
-      // not saved.
+      // If the key is missing, the port still changes but is not saved.
       RegistryKey key = Registry.CurrentUser.OpenSubKey(appDir, true);
       string name = "ComPort";
       if (key != null) {
         key.SetValue(name, value);
+        key.Close();
       }
     }
 

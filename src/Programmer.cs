@@ -682,6 +682,8 @@ namespace MelvoRix
             }
 			catch
 			{
+                if (MainForm.SerialPort.IsOpen)
+                            MainForm.SerialPort.Close();
 				MainForm.Invoke(spSetText, new object[] {"Si è verificato un errore durante la programmazione."});
                 if (d != null)
                     d(this, new ProgEventArgs(TYPE_RESULT.Error, "Errore durante la programmazione"));
@@ -1329,7 +1331,7 @@ namespace MelvoRix
 					}
 
 					MainForm.Invoke(spAddText, new object[] {"fatto!"});
-					iStato=StatoConnessione.StandBy;
+					lock (time) iStato=StatoConnessione.StandBy;
 				}
 			}
 
@@ -1365,7 +1367,7 @@ namespace MelvoRix
 					if (sbRisposta.ToString().IndexOf(".\r\n") != -1)
 					{
 						MainForm.Invoke(spAddText, new object[] {" fatto!"});
-						iStato=StatoConnessione.StandBy;
+						lock (time) iStato=StatoConnessione.StandBy;
 					}
 				}
 			}
@@ -1457,7 +1459,7 @@ namespace MelvoRix
 						sbRisposta.Append(res);
 						if (sbRisposta.ToString().IndexOf(".\r\n") >= 0)
 						{
-							iStato = StatoConnessione.StandBy;
+							lock (time) iStato = StatoConnessione.StandBy;
 						}
 					}
 				}
@@ -1540,7 +1542,7 @@ namespace MelvoRix
                                         time.Change(10000, -1);
                                  }
                                  else
-                                     iStato=StatoConnessione.StandBy;
+                                     lock (time) iStato=StatoConnessione.StandBy;
 
 							}
 						}
@@ -1620,7 +1622,7 @@ namespace MelvoRix
 			}
 			catch
 			{
-				iStato = StatoConnessione.StandBy;
+				iStato = StatoConnessione.Error;
 				return null;
 			}
 		}
@@ -1686,10 +1688,11 @@ namespace MelvoRix
 				{
 					for (int i=0; i<len; i++)
 						Command[i] = (byte)MainForm.SerialPort.ReadByte();
-					iStato = StatoConnessione.StandBy;
+					lock (time) iStato = StatoConnessione.StandBy;
 				}
 			}
 
+			time.Change(-1, 1000);
 			if (iStato==StatoConnessione.StandBy)
 				return Command;
 
@@ -1700,12 +1703,17 @@ namespace MelvoRix
         #region TimerProc
         /// <summary>
         /// Runs on a thread-pool thread. Every wait loop polls iStato, so setting Timeout here is
-        /// what ends them.
+        /// what ends them. Under the same lock as the replies, it turns only a wait still under way
+        /// into Timeout.
         /// </summary>
         private void TimerProc(Object state)
 		{
-			time.Change(-1, 1000);
-			iStato = StatoConnessione.Timeout;
+			lock (time)
+			{
+				time.Change(-1, 1000);
+				if (iStato == StatoConnessione.WaitRxData)
+					iStato = StatoConnessione.Timeout;
+			}
 		}
         #endregion
 
