@@ -941,9 +941,8 @@ namespace MelvoRix
 			//Programmo i configuration bits
 			try
 			{
-				// 1664..1671 is PM_SIZE + EE_SIZE through PM_SIZE + EE_SIZE + CM_SIZE - 1, which
-				// is exactly the eight configuration rows, starting with row 0.
-				for(int i=1664; i<=1671; i++)
+				// The eight configuration rows, starting with row 0.
+				for(int i=PM_SIZE + EE_SIZE; i<PM_SIZE + EE_SIZE + CM_SIZE; i++)
 				{
 					StatoConnessione statoconn = Memory[i].SendData();
 					if ((statoconn == StatoConnessione.Error)||(statoconn == StatoConnessione.Timeout))
