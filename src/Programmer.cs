@@ -118,14 +118,13 @@ namespace MelvoRix
 				if (Buffer == null)
 					return "0000";
 
-				int ckecksum = 0;
+				int checksum = 0;
 				// An int sum cannot overflow below about 8.4 million bytes of 0xFF.
 				for (int i=0;i<Buffer.Length;i++)
-					ckecksum += Buffer[i];
-				ckecksum %= 65535;
+					checksum += Buffer[i];
+				checksum %= 65535;
 
-				string ret = String.Format("{0:x4}", ckecksum);
-				return ret.ToUpper();
+				return String.Format("{0:x4}", checksum).ToUpper();
 			}
 		}
 		#endregion
