@@ -134,7 +134,7 @@ namespace MelvoRix
           // Each character is turned into its digit value by subtracting '0' (0x30), so "2503"
           // gives 2,5,0,3. A non-digit character gives a byte outside 0-9 without raising an
           // error.
-          data[k] = (byte)((byte)s[k] - 0x30);
+          data[k] = (byte)(s[k] - 0x30);
         }
       }
       programmer.BootCode = data;
@@ -144,7 +144,7 @@ namespace MelvoRix
       data = new byte[4] { 1, 8, 0, 0 };
       if (bootCode.Length == sizeof(int)) {
         for (int k = 0; k < 4; k++) {
-          data[k] = (byte)((byte)s[k] - 0x30);
+          data[k] = (byte)(s[k] - 0x30);
         }
       }
       programmer.BootCode1 = data;
@@ -154,7 +154,7 @@ namespace MelvoRix
       data = new byte[4] { 1, 8, 0, 0 };
       if (bootCode.Length == sizeof(int)) {
         for (int k = 0; k < 4; k++) {
-          data[k] = (byte)((byte)s[k] - 0x30);
+          data[k] = (byte)(s[k] - 0x30);
         }
       }
       programmer.BootCode2 = data;
@@ -164,7 +164,7 @@ namespace MelvoRix
       data = new byte[4] { 1, 8, 0, 0 };
       if (bootCode.Length == sizeof(int)) {
         for (int k = 0; k < 4; k++) {
-          data[k] = (byte)((byte)s[k] - 0x30);
+          data[k] = (byte)(s[k] - 0x30);
         }
       }
       programmer.BootCode3 = data;

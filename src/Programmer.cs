@@ -896,8 +896,8 @@ namespace MelvoRix
 			}
 
 			// Metto insieme in un unica var il device ID e il process ID
-			devid	= (int)(Command[1]<<8 & 0xff00)	| (int)(Command[0] & 0x00ff);
-			procid  = (int)(Command[5]>>4 & 0x0f);
+			devid	= (Command[1]<<8 & 0xff00)	| (Command[0] & 0x00ff);
+			procid  = (Command[5]>>4 & 0x0f);
 
 			trovato = false;			
 			for (i=0; i<Device.Length; i++)
@@ -1027,7 +1027,7 @@ namespace MelvoRix
 			Console.WriteLine();
 			Console.Write("Verifica programmazione ");
 
-			MainForm.Invoke(spSetValue, new object[] { (int) 0 });
+			MainForm.Invoke(spSetValue, new object[] { 0 });
 			MainForm.Invoke(spSetText, new object[] { "Verifica nuovo firmware... " });
 
 			try
@@ -1336,7 +1336,7 @@ namespace MelvoRix
 			// Disables the one-shot timer so a pending fire cannot turn the next step's wait into
 			// a Timeout.
 			time.Change(-1, 1000);
-			return (iStato==StatoConnessione.StandBy)?true:false;
+			return iStato==StatoConnessione.StandBy;
 		}
 
 
@@ -1371,7 +1371,7 @@ namespace MelvoRix
 			}
 
 			time.Change(-1, 1000);
-			return (iStato==StatoConnessione.StandBy)?true:false;
+			return iStato==StatoConnessione.StandBy;
 		}
 
 		/// <summary>
