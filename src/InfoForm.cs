@@ -56,9 +56,8 @@ namespace MelvoRix
             LabelVersionL.Text = "Versione software: ";
             LabelVersion.Text = this.MainForm.FileVersion;
             
-            Bitmap bitmap = Properties.Resources.LogoDalvidor;
             PictureLogo.SizeMode = PictureBoxSizeMode.Zoom;
-            PictureLogo.Image = bitmap;    
+            PictureLogo.Image = Properties.Resources.LogoDalvidor;
             PictureLogo.Left = (ClientSize.Width - PictureLogo.Width) / 2;
 
             ButtonOk.Left = (ClientSize.Width - ButtonOk.Width) / 2;

@@ -871,7 +871,6 @@ namespace MelvoRix
 			int devid, procid;
 			bool trovato;
 			int i;
-			string ss;
 
 			if (!MainForm.SerialPort.IsOpen)
 				return eFamily.NONE;
@@ -910,8 +909,7 @@ namespace MelvoRix
 
 			if (trovato)
 			{
-				ss = String.Format("{0:x2}", devid);
-				Console.WriteLine("Trovato {0} (ID: 0x00{1})", Device[i].Name, ss.ToUpper());
+				Console.WriteLine("Trovato {0} (ID: 0x00{1})", Device[i].Name, String.Format("{0:x2}", devid).ToUpper());
 				MainForm.Invoke(spAddText, new object[] {"fatto!"});
 				return Device[i].Family;
 			}
@@ -1611,8 +1609,7 @@ namespace MelvoRix
 
 				for (int i=0; i<b.Length; i++)
 				{
-					string val = String.Format("{0:x2}", b[i]);
-					ss.Append(val.ToUpper());
+					ss.Append(String.Format("{0:x2}", b[i]).ToUpper());
 				}
 
 				MainForm.SerialPort.Write(ss.ToString());
